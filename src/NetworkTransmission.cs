@@ -177,10 +177,10 @@ public class NetworkTransmission : NetworkBehaviour
             {
                 if (player.CompareTag("Player"))
                 {
-                    Debug.Log(_name + " turned into a monster");
                     PlayerController monster = player.GetComponent<PlayerController>();
                     if (monster != null)
                     {
+                        Debug.Log(_name + " turned into a monster");
                         monster.DemonController();
                     }
                     else
