@@ -12,7 +12,7 @@ public class NetworkTransmission : NetworkBehaviour
         DontDestroyOnLoad(gameObject);
         if (instance != null)
         {
-            Destroy(this);
+            Destroy(gameObject);
             return;
         }
         else

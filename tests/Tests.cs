@@ -110,8 +110,9 @@ public class NetworkTransmissionTests
     public void TheFirstInstanceStaysAndNothingRunsBeforeStartHost()
     {
         GameObject second = new GameObject("Second");
+        second.AddComponent<NetworkObject>();
         second.AddComponent<NetworkTransmission>();
-        Assert.Null(second.GetComponent<NetworkTransmission>());
+        Assert.Null(second.GetComponent<NetworkObject>());
         Assert.Same(net, NetworkTransmission.instance);
         new GameObject("Unstarted").AddComponent<NetworkManager>();
         net.AddMeToDictionaryServerRPC(7002, "Bob", 2);
