@@ -124,8 +124,7 @@ public class NetworkTransmission : NetworkBehaviour
 
         GameManager.instance.mainUI.SetActive(true);
 
-        Steamworks.Data.Lobby tempLobby1 = (Steamworks.Data.Lobby)NetworkManagerController.instance.currentLobby;
-        tempLobby1.SetJoinable(false);
+        NetworkManagerController.instance.currentLobby.Value.SetJoinable(false);
 
         foreach (NetworkObject obj in FindObjectsOfType<NetworkObject>())
         {
